@@ -26,7 +26,7 @@ public class ChallengeUIButton : MonoBehaviour {
 	}
 
 	public void CALLBACK_BUTTON_OnClick() {
-		
+		ui.ShowPopUp(ChallengeManager.instance.ChallengeList[challengeIndex]);
 	}
 
 	public void SetDifficulty(Challenge.Difficulty difficulty) {

@@ -43,7 +43,7 @@ public class ColoredHoopsMode : GameMode
   protected bool hasGameStarted = false;
   protected bool isGameOver = false;
 
-  private BallParameters currentBallParameters;
+  protected BallParameters currentBallParameters;
 
   public override void InitMode()
   {
@@ -308,7 +308,7 @@ public class ColoredHoopsMode : GameMode
   /// Timing: the border collider goes off at once, the slide-out starts at 0.5 s, and the net
   /// collider is released at 0.7 s. The hoop goes back to the pool 2 s after the slide ends.
   /// </summary>
-  protected void RemoveHoop(Hoop hoop)
+  protected virtual void RemoveHoop(Hoop hoop)
   {
     // Side is taken from the current x, since the direction has already flipped.
     bool left = hoop.transform.position.x < 0;

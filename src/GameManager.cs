@@ -120,6 +120,7 @@ public class GameManager : MonoBehaviour
 	{
 		if (!noAds)
 		{
+			AdManager.instance.ShowBanner();
 		}
 	}
 
@@ -222,6 +223,12 @@ public class GameManager : MonoBehaviour
 
 	public void ShowInterstitial(int minGameCountBetweenAds)
 	{
+		if (!noAds && nbPartiesBeforeInterstitial >= minGameCountBetweenAds && Time.time >= nextInterstitialTime)
+		{
+			AdManager.instance.ShowInterstitial();
+			nbPartiesBeforeInterstitial = 0;
+			resetNextInterstitialTime();
+		}
 	}
 
 	void resetNextInterstitialTime()
@@ -250,8 +257,8 @@ public class GameManager : MonoBehaviour
 		}
 		if (CurrentGameMode)
 		{
-			// DestroyMode destroys the mode object itself. For the normal mode this is the
-			// instance made in Start.
+			// DestroyMode destroys a challenge's mode object; the normal mode keeps the instance
+			// made in Start, switched off, for the next game.
 			CurrentGameMode.DestroyMode();
 			CurrentGameMode = null;
 		}

@@ -1,0 +1,11 @@
+/// <summary>
+/// What an achievement counts; each is saved under its name.
+/// </summary>
+public enum AchievementKeys
+{
+    Bounce,
+    BasketScored,
+    PerfectScored,
+    ChainedPerfect,
+    ScoreWithoutTeleport
+}
