@@ -50,7 +50,12 @@ public static class Program
                 for (int i = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) * fps); i > 0; i--)
                     Engine.Frame(1f / fps);
                 return;
-            case "tap": Engine.Tap(); break;
+            case "tap":
+                Engine.Tap();
+                Button screen = Scene.FullScreenButtons.Find(b => b.gameObject.activeInHierarchy && b.enabled);
+                if (screen != null)
+                    screen.onClick.Invoke();
+                break;
             case "call": Call(words[1], words.Length > 2 ? words[2] : null); break;
             case "toggle": Named<Toggle>(words[1]).isOn = !Named<Toggle>(words[1]).isOn; break;
             case "select": Named<Dropdown>(words[1]).value = int.Parse(words[2]); break;
@@ -175,6 +180,9 @@ public static class Program
             line += string.Format(CultureInfo.InvariantCulture, " fill {0:0.##}", image.fillAmount);
         if (image != null && image.color.ToString() != Color.white.ToString())
             line += " colour " + image.color;
+        Toggle toggle = t.GetComponent<Toggle>();
+        if (toggle != null)
+            line += toggle.isOn ? " on" : " off";
         RectTransform rect = (RectTransform)t;
         if (rect.anchorMax.y == 1f && rect.anchorMin.x == 0f)
             line += string.Format(CultureInfo.InvariantCulture, " bar {0:0.##}", rect.anchorMax.x);

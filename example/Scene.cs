@@ -14,6 +14,11 @@ public static class Scene
 {
     public const string NoAdsProductId = "com.obrevik.dunkhit.removeads";
 
+    /// <summary>
+    /// The screens that cover the play field: a tap lands on them.
+    /// </summary>
+    public static readonly List<Button> FullScreenButtons = new List<Button>();
+
     public static void Build()
     {
         Engine.Reset();
@@ -81,6 +86,12 @@ public static class Scene
         var backgroundCamera = Make<Camera>("Background Camera");
         backgroundCamera.backgroundColor = new Color(0.21176471f, 0.21176471f, 0.21176471f, 1f);
         var ui = BuildUI(mainCamera);
+        var banner = Make<RawImage>("crossPromotion", ui.transform);
+        banner.tag = "CrossPromotion";
+        banner.transform.localPosition = new Vector3(0f, 800f, 0f);
+        ((RectTransform)banner.transform).sizeDelta = new Vector2(320f, 180f);
+        banner.gameObject.SetActive(false);
+        Make<Image>("crossPromotionBackground", ui.transform).tag = "CrossPromotionBackground";
         var game = Make<GameManager>("GameManager");
         game.references.NormalGameModePrefab = Mode<NormalGameMode>("NormalGameMode");
         var debug = Make<DebugManager>("DebugManager");
@@ -98,7 +109,7 @@ public static class Scene
         foreach (var feature in featureList)
         {
             if (feature is CrossPromoFeature crossPromo)
-                crossPromo.references.crossPromoObject = GameObject.FindWithTag("CrossPromotion") ?? Find(ui.gameObject, "crossPromotion");
+                crossPromo.references.crossPromoObject = banner.gameObject;
             else if (feature is ChallengesFeature challengesFeature)
             {
                 challengesFeature.references.challengesRealButton = ui.references.challengeButton.gameObject;
@@ -116,16 +127,6 @@ public static class Scene
         var go = new GameObject(name);
         go.transform.SetParent(parent, false);
         return go.AddComponent<T>();
-    }
-
-    static GameObject Find(GameObject root, string name)
-    {
-        foreach (var t in root.GetComponentsInChildren<Transform>())
-        {
-            if (t.name == name)
-                return t.gameObject;
-        }
-        return null;
     }
 
     static void Under(Component parent, params Component[] children)
@@ -199,7 +200,7 @@ public static class Scene
         Engine.Fill(ui);
         r.homeScreens = new[] { new UIManager.HomeScreen() };
         Engine.Fill(r.homeScreens[0], r.homeObject);
-        r.homeScreens[0].settingsButtons.SetActive(false);
+        Under(r.homeScreens[0].settingsButtons.transform, r.homeScreens[0].vibrationButtons, r.homeScreens[0].RestoreButton);
         UnityEngine.Object.Destroy(r.newSkin);
         r.newSkin = null;
         var vibration = r.homeScreens[0].vibrationButtons;
@@ -216,9 +217,12 @@ public static class Scene
         r.skinObject.gameObject.SetActive(false);
         r.skinObject.references.skinSlotPrefab.gameObject.SetActive(false);
         Under(r.skinObject, r.skinsTitleText, r.skinsOkText);
+        Under(r.skinObject.references.unlockConditionObject.transform, r.skinObject.references.unlockConditionText);
         Under(r.skinPopUpObject, r.skinPopUp);
         Under(r.skinPopUp, r.skinPopUpFlash, r.skinPopUpSprite, r.skinPopUpDescription, r.skinPopUpButton);
         Under(r.skinNotification, r.skinNotificationImage);
+        r.skinPopUp.localPosition = new Vector3(0f, -1000f, 0f);
+        r.notificationYTarget = -100f;
         r.skinPopUpObject.gameObject.SetActive(false);
         r.skinNotification.gameObject.SetActive(false);
         r.newSkinPrefab.transform.SetParent(null);
@@ -227,15 +231,26 @@ public static class Scene
         var challenges = r.challengeObject;
         challenges.gameObject.AddComponent<CanvasGroup>();
         challenges.gameObject.SetActive(false);
-        challenges.references.challengeSlotPrefab.gameObject.SetActive(false);
+        challenges.references.globalProgressionBar.anchorMin = Vector2.zero;
+        var slot = challenges.references.challengeSlotPrefab;
+        slot.gameObject.SetActive(false);
+        slot.references.easyColorPattern.button = new Color(0.16f, 1f, 1f);
+        slot.references.mediumColorPattern.button = new Color(1f, 0.7f, 0f);
+        slot.references.hardColorPattern.button = new Color(1f, 0.16f, 0.17f);
+        slot.references.easyColorPatternCompleted.button = slot.references.mediumColorPatternCompleted.button =
+            slot.references.hardColorPatternCompleted.button = new Color(0.5f, 0.5f, 0.5f);
         challenges.references.challengeDescriptionObject.SetActive(false);
         Under(challenges.references.challengeDescriptionObject.transform, challenges.references.helpWindow, challenges.references.fade,
             challenges.references.challengeNumberText, challenges.references.challengeDescriptionText,
             challenges.references.playButton.transform, challenges.references.replayButton.transform);
         Under(challenges, r.challengeTitleText, r.challengeOkText);
 
+        FullScreenButtons.Clear();
         foreach (var screen in new[] { r.gameOverObject, r.challengeSuccessObject, r.challengeFailedObject })
-            screen.AddComponent<Button>();
+            FullScreenButtons.Add(screen.AddComponent<Button>());
+        FullScreenButtons[0].onClick.AddListener(ui.CALLBACK_BUTTON_RestartGame);
+        FullScreenButtons[1].onClick.AddListener(ui.CALLBACK_BUTTON_RestartGameAfterChallenge);
+        FullScreenButtons[2].onClick.AddListener(ui.CALLBACK_BUTTON_RestartGameAfterChallenge);
         Under(r.gameOverObject.transform, r.gameOverText, r.timeOutGameOverText);
         Under(r.challengeSuccessObject.transform, r.challengeSuccessText);
         Under(r.challengeFailedObject.transform, r.challengeFailedText);
@@ -248,12 +263,6 @@ public static class Scene
         r.perfectPrefab.gameObject.SetActive(false);
         r.chainPerfectText.gameObject.SetActive(false);
 
-        var banner = Make<RawImage>("crossPromotion", ui.transform);
-        banner.tag = "CrossPromotion";
-        banner.transform.localPosition = new Vector3(0f, 800f, 0f);
-        ((RectTransform)banner.transform).sizeDelta = new Vector2(320f, 180f);
-        banner.gameObject.SetActive(false);
-        Make<Image>("crossPromotionBackground", ui.transform).tag = "CrossPromotionBackground";
         return ui;
     }
 
