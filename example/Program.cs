@@ -114,14 +114,21 @@ public static class Program
     }
 
     /// <summary>
+    /// The hoop that the ball can score in: handed out and not yet sliding out.
+    /// </summary>
+    public static Hoop HoopInPlay()
+    {
+        return Engine.FindAll<Hoop>().Find(h => h.IsHoopActive && h.references.hoopBorderCollider.activeSelf);
+    }
+
+    /// <summary>
     /// The falling ball passes through the hoop that is in play; with rim, it hits the panel first,
     /// more than its perfect-shot delay before.
     /// </summary>
     static void ThroughHoop(bool rim)
     {
         Ball ball = Engine.FindAll<Ball>()[0];
-        Hoop hoop = Engine.FindAll<Hoop>().Find(h => h.IsHoopActive && h.references.hoopBorderCollider.activeSelf)
-            ?? throw new InvalidOperationException("no hoop in play");
+        Hoop hoop = HoopInPlay() ?? throw new InvalidOperationException("no hoop in play");
         Collider2D zone = null, enter = null, panel = null;
         foreach (var collider in hoop.GetComponentsInChildren<Collider2D>())
         {

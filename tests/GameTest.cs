@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.Purchasing;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -9,6 +11,7 @@ using UnityEngine;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+    protected const string StartGame = "call UIManager.CALLBACK_BUTTON_StartDefaultGame";
     static readonly string prefsFile = Path.Combine(Path.GetTempPath(), "basketball-tests-prefs.txt");
     static readonly TextWriter console = Console.Out;
     protected readonly StringWriter output = new StringWriter();
@@ -18,15 +21,26 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsFile);
         File.Delete(prefsFile);
         Console.SetOut(output);
-        Program.Start();
+        Launch();
     }
 
     /// <summary>
-    /// A relaunch: the same saved state, a new scene.
+    /// A new process on the saved state: the game's static state starts over and the scene is
+    /// built again.
     /// </summary>
-    protected void Relaunch()
+    protected void Launch()
     {
+        SetStatic(typeof(GameManager), "first_launch", true);
+        SetStatic(typeof(IAPManager), "m_StoreController", null);
+        SetStatic(typeof(IAPManager), "m_StoreExtensionProvider", null);
+        NormalGameMode.timerSpeedIncrease = 0.1f;
+        StandInStore.Paid = false;
         Program.Start();
+    }
+
+    static void SetStatic(Type type, string field, object value)
+    {
+        type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
     }
 
     /// <summary>
@@ -39,6 +53,10 @@ public abstract class GameTest : IDisposable
             Program.Run(command);
         return output.ToString();
     }
+
+    protected static UIManager.EditorReferences UI { get { return UIManager.instance.references; } }
+
+    protected static int Score { get { return int.Parse(UI.scoreText1.text); } }
 
     public void Dispose()
     {
