@@ -4,7 +4,7 @@ public class EasierSkins : AbstractFeature
 {
 	public override void OnApplyTesting()
 	{
-		// Sets a flag on GameManager; nothing in GameManager reads it.
+		// Sets a flag on GameManager; Achievement reads it to halve the objectives.
 		GameManager.instance.easierSkins = true;
 	}
 }

@@ -4,7 +4,7 @@ public class InfiniteSwish : AbstractFeature
 {
 	public override void OnApplyTesting()
 	{
-		// Sets a flag on GameManager; nothing in GameManager reads it.
+		// Sets a flag on GameManager; NormalGameMode reads it to lift the multiplier cap.
 		GameManager.instance.infiniteSwish = true;
 	}
 }
