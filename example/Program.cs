@@ -57,7 +57,10 @@ public static class Program
                     screen.onClick.Invoke();
                 break;
             case "call": Call(words[1], words.Length > 2 ? words[2] : null); break;
-            case "toggle": Named<Toggle>(words[1]).isOn = !Named<Toggle>(words[1]).isOn; break;
+            case "toggle":
+                Toggle toggle = Named<Toggle>(words[1]);
+                toggle.isOn = !toggle.isOn;
+                break;
             case "select": Named<Dropdown>(words[1]).value = int.Parse(words[2]); break;
             case "swish": ThroughHoop(false); break;
             case "rim": ThroughHoop(true); break;
@@ -80,8 +83,8 @@ public static class Program
         string[] typeAndIndex = target.Substring(0, dot).Split('#');
         Type type = typeof(GameManager).Assembly.GetType(typeAndIndex[0]) ?? throw new InvalidOperationException("no type " + typeAndIndex[0]);
         int index = typeAndIndex.Length > 1 ? int.Parse(typeAndIndex[1]) : 1;
-        object component = typeof(Engine).GetMethod("FindAll").MakeGenericMethod(type).Invoke(null, null) is System.Collections.IList found && found.Count >= index
-            ? found[index - 1] : throw new InvalidOperationException("no active " + target.Substring(0, dot));
+        var found = Engine.FindAll<Component>().FindAll(type.IsInstanceOfType);
+        Component component = found.Count >= index ? found[index - 1] : throw new InvalidOperationException("no active " + target.Substring(0, dot));
         int count = argument == null ? 0 : 1;
         foreach (MethodInfo method in type.GetMethods())
         {
@@ -103,14 +106,9 @@ public static class Program
         throw new InvalidOperationException("no method " + target);
     }
 
-    static T Named<T>(string name)
+    static T Named<T>(string name) where T : Component
     {
-        foreach (T item in Engine.FindAll<T>())
-        {
-            if (((Component)(object)item).name == name)
-                return item;
-        }
-        throw new InvalidOperationException("no active " + typeof(T).Name + " named " + name);
+        return Engine.FindAll<T>().Find(item => item.name == name) ?? throw new InvalidOperationException("no active " + typeof(T).Name + " named " + name);
     }
 
     /// <summary>
