@@ -51,10 +51,11 @@ public static class Program
                     Engine.Frame(1f / fps);
                 return;
             case "tap":
-                Engine.Tap();
                 Button screen = Scene.FullScreenButtons.Find(b => b.gameObject.activeInHierarchy && b.enabled);
                 if (screen != null)
                     screen.onClick.Invoke();
+                else
+                    Engine.Tap();
                 break;
             case "call": Call(words[1], words.Length > 2 ? words[2] : null); break;
             case "toggle":

@@ -201,6 +201,7 @@ public static class Scene
         r.homeScreens = new[] { new UIManager.HomeScreen() };
         Engine.Fill(r.homeScreens[0], r.homeObject);
         Under(r.homeScreens[0].settingsButtons.transform, r.homeScreens[0].vibrationButtons, r.homeScreens[0].RestoreButton);
+        r.homeScreens[0].settingsButtons.SetActive(false);
         UnityEngine.Object.Destroy(r.newSkin);
         r.newSkin = null;
         var vibration = r.homeScreens[0].vibrationButtons;
@@ -246,7 +247,7 @@ public static class Scene
         Under(challenges, r.challengeTitleText, r.challengeOkText);
 
         FullScreenButtons.Clear();
-        foreach (var screen in new[] { r.gameOverObject, r.challengeSuccessObject, r.challengeFailedObject })
+        foreach (var screen in new[] { r.gameOverObject, r.challengeSuccessObject, r.challengeFailedObject, r.pauseObject })
             FullScreenButtons.Add(screen.AddComponent<Button>());
         FullScreenButtons[0].onClick.AddListener(ui.CALLBACK_BUTTON_RestartGame);
         FullScreenButtons[1].onClick.AddListener(ui.CALLBACK_BUTTON_RestartGameAfterChallenge);

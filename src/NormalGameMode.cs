@@ -140,14 +140,13 @@ public class NormalGameMode : ColoredHoopsMode
   }
 
   /// <summary>
-  /// The ball waits, still, at the start position for the next tap, with a full timer.
+  /// The ball is thrown again from the start position, as at the start of a game, with a full timer.
   /// </summary>
   public override void OnAcceptRewardedVideo()
   {
     waitingForContinue = false;
     currentBall.TeleportTo(references.ballStartPosition.position);
-    currentBall.references.rigid2d.bodyType = RigidbodyType2D.Kinematic;
-    currentBall.references.rigid2d.velocity = Vector2.zero;
+    currentBall.FirstImpulse(references.firstImpulseForce);
     SetTimer(timerStart);
     UIManager.instance.ShowTimeOut(false);
     UIManager.instance.Vignette(false);

@@ -59,6 +59,7 @@ public class SkinUI : MonoBehaviour {
 		if (InventoryManager.instance.IsSkinUnlocked(ball.Id))
 		{
 			InventoryManager.instance.SelectSkin(ball.Id);
+			HideSkinUnlockCondition();
 			RefreshUI();
 		}
 		else

@@ -140,6 +140,7 @@ namespace UnityEngine.UI
             get { return selected; }
             set
             {
+                value = Mathf.Clamp(value, 0, options.Count - 1);
                 if (selected == value)
                     return;
                 selected = value;

@@ -36,8 +36,7 @@ public class JobTests : GameTest
         Assert.Contains("bestScoreText \"<size=20>BEST SCORE</size> 0\"", shown);
         Assert.Contains("homeBall sprite basketball", shown);
         Assert.Contains("NoAdsButton", shown);
-        Assert.Contains("RestoreButton", shown);
-        Assert.Contains("vibrationButtons sprite vibrationSpriteOn", shown);
+        Assert.DoesNotContain("settingsButtons", shown);
         Assert.Contains("buttonSprite fill 0.33", shown);
         Assert.Equal(0f, UI.homeScreens[0].challengeHomeButton.references.buttonSprite.fillAmount);
     }
@@ -72,13 +71,14 @@ public class JobTests : GameTest
     [Fact]
     public void Continue_PutsTheBallBackWithAFullTimerOnlyOnce()
     {
-        Run(StartGame, "wait 1", "swish", "wait 12", "ground", "wait 1", "call UIManager.CALLBACK_BUTTON_OnAcceptRewardedVideo", "wait 1");
+        Run(StartGame, "wait 1", "swish", "wait 12", "ground", "wait 1", "call UIManager.CALLBACK_BUTTON_OnAcceptRewardedVideo");
         Ball ball = Engine.FindAll<Ball>()[0];
-        Assert.Equal(-3f, ball.transform.position.y, 3);
-        Assert.Equal(RigidbodyType2D.Kinematic, ball.references.rigid2d.bodyType);
+        Assert.Equal(-3f, ball.transform.position.y, 0.2f);
+        Run("wait 1");
+        Assert.Equal(RigidbodyType2D.Dynamic, ball.references.rigid2d.bodyType);
         Assert.False(UI.timeOutContainer.activeSelf);
         Assert.InRange(UI.timerBar.anchorMax.x, 0.85f, 0.95f);
-        Run("tap", "wait 12", "ground", "wait 1");
+        Run("wait 12", "ground", "wait 1");
         Assert.False(UI.rewardedVideoObject.activeSelf);
         Assert.True(UI.gameOverObject.activeSelf);
     }
@@ -88,9 +88,11 @@ public class JobTests : GameTest
     {
         Run(StartGame, "wait 1", "swish", "wait 1", "call UIManager.CALLBACK_BUTTON_PauseGame");
         float bar = UI.timerBar.anchorMax.x;
-        Run("wait 5");
+        Vector2 velocity = Engine.FindAll<Ball>()[0].references.rigid2d.velocity;
+        Run("wait 5", "tap");
         Assert.True(UI.pauseObject.activeSelf);
         Assert.Equal(bar, UI.timerBar.anchorMax.x);
+        Assert.Equal(velocity, Engine.FindAll<Ball>()[0].references.rigid2d.velocity);
         Run("call UIManager.CALLBACK_BUTTON_UnpauseGame", "wait 1");
         Assert.True(UI.timerBar.anchorMax.x < bar);
         Run("call UIManager.CALLBACK_BUTTON_PauseGame", "call UIManager.CALLBACK_BUTTON_QuitGame", "wait 1");
@@ -185,6 +187,9 @@ public class JobTests : GameTest
         Assert.Contains("lightning sprite lightning colour #000000FF", opened);
         Run("call SkinUI.CALLBACK_BUTTON_OnClickSkin 1");
         Assert.Equal("Score 5 swishes.", UI.skinObject.references.unlockConditionText.text);
+        Run("call SkinUI.CALLBACK_BUTTON_OnClickSkin 0");
+        Assert.False(UI.skinObject.references.unlockConditionObject.activeSelf);
+        Run("call SkinUI.CALLBACK_BUTTON_OnClickSkin 1");
         Run("call SkinUI.CALLBACK_BUTTON_TrySkin", "wait 1");
         Assert.Equal("lightning", BallSprite);
         Run("swish", "wait 15", "ground", "call UIManager.CALLBACK_BUTTON_OnDeclineRewardedVideo", "wait 2", "tap", "wait 1");
@@ -244,14 +249,14 @@ public class JobTests : GameTest
     {
         GameObject row = UI.homeScreens[0].settingsButtons;
         Run("call UIManager.CALLBACK_BUTTON_ToggleSettingsButtons", "wait 1");
-        Assert.False(row.activeSelf);
-        Run("call UIManager.CALLBACK_BUTTON_ToggleSettingsButtons", "wait 1");
         Assert.True(row.activeSelf);
         Assert.Equal(-105f, ((RectTransform)row.transform.GetChild(1)).anchoredPosition.y, 3);
+        Run("call UIManager.CALLBACK_BUTTON_ToggleSettingsButtons", "wait 1");
+        Assert.False(row.activeSelf);
         Run("call UIManager.CALLBACK_BUTTON_ToggleVibration");
         Launch();
         Assert.False(GameManager.instance.enableVibrations);
-        Assert.Contains("vibrationButtons sprite vibrationSpriteOff", Run("show"));
+        Assert.Contains("vibrationButtons sprite vibrationSpriteOff", Run("call UIManager.CALLBACK_BUTTON_ToggleSettingsButtons", "show"));
     }
 
     [Fact]
@@ -362,9 +367,9 @@ public class JobTests : GameTest
         Run("call DebugManager.CALLBACK_INPUT_FIELD_SetBackgroundColor nothex", "call DebugManager.CALLBACK_INPUT_FIELD_SetFireBloom x");
         Assert.Equal("#363636FF", debug.references.backgroundCamera.backgroundColor.ToString());
         Assert.Equal(10f, UI.maxBloom);
-        Run("select abTestDropDown 12");
+        Run("select abTestDropDown 18");
         Launch();
-        Assert.Equal("Challenges", PlayerPrefs.GetString("ABGroupe"));
+        Assert.Equal("NormalModeTimerSpeed", PlayerPrefs.GetString("ABGroupe"));
     }
 
     [Fact]
