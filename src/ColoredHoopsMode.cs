@@ -141,6 +141,11 @@ public class ColoredHoopsMode : GameMode
     currentBall.StopSoftBurn();
     UIManager.instance.Vignette(true);
     UIManager.instance.SetChainPerfect(0);
+    EndGame();
+  }
+
+  protected virtual void EndGame()
+  {
     UIManager.instance.ChallengeEnd(ChallengeManager.instance.CurrentChallenge.IsValid());
   }
 

@@ -158,19 +158,8 @@ public class NormalGameMode : ColoredHoopsMode
     GameManager.instance.GameOver();
   }
 
-  public override void GameOver()
+  protected override void EndGame()
   {
-    if (isGameOver)
-      return;
-    isGameOver = true;
-    hasGameStarted = false;
-    HoopsManager.instance.ResetPool();
-    RemoveHoop(currentHoop);
-    UIManager.instance.ShowTimeOut(false);
-    currentBall.StopBurn();
-    currentBall.StopSoftBurn();
-    UIManager.instance.Vignette(true);
-    UIManager.instance.SetChainPerfect(0);
     if (score > PlayerPrefs.GetInt("best", 0))
     {
       PlayerPrefs.SetInt("best", score);
