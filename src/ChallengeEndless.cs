@@ -6,9 +6,15 @@ using UnityEngine;
 /// </summary>
 public class ChallengeEndless : Challenge {
 	public string ScorePlayerPrefKey = "ChallengeEndless";
+	int bestAtStart;
 
 	void Awake() {
 		Objective = PlayerPrefs.GetInt(ScorePlayerPrefKey, 0);
+	}
+
+	public override void OnChallengeStart() {
+		base.OnChallengeStart();
+		bestAtStart = Objective;
 	}
 
 	public override void AddPoints(int points) {
@@ -21,9 +27,9 @@ public class ChallengeEndless : Challenge {
 	}
 
 	/// <summary>
-	/// Strictly greater: equalling the objective does not count as success.
+	/// Strictly greater: equalling the best at the start does not count as success.
 	/// </summary>
 	public override bool IsValid() {
-		return score > Objective;
+		return score > bestAtStart;
 	}
 }

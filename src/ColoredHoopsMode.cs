@@ -113,9 +113,12 @@ public class ColoredHoopsMode : GameMode
     isGameOver = true;
     UIManager.instance.InitBurn();
     HoopsManager.instance.ResetPool();
-    // Stops the hoop's slide-in so it doesn't fight the exit tween.
-    currentHoop.transform.DOKill();
-    RemoveHoop(currentHoop);
+    if (currentHoop != null)
+    {
+      // Stops the hoop's slide-in so it doesn't fight the exit tween.
+      currentHoop.transform.DOKill();
+      RemoveHoop(currentHoop);
+    }
     if (currentBall != null)
     {
       currentBall.StopBurn();

@@ -72,15 +72,14 @@ public class HoopsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Steps of 1, 2, 3... are added to the index cumulatively, so not every slot is visited in one
-    /// pass. Returns null when no inactive hoop is found, and always null if the pool holds fewer
-    /// than 2 hoops.
+    /// Every slot is tried once, starting after the last one handed out. Returns null when no
+    /// inactive hoop is found.
     /// </summary>
     public Hoop GetNextLeft()
     {
-        for (int j = 1; j < leftPool.Count; j++)
+        for (int j = 0; j < leftPool.Count; j++)
         {
-            m_LeftIndex = (m_LeftIndex + j) % leftPool.Count;
+            m_LeftIndex = (m_LeftIndex + 1) % leftPool.Count;
             if (!leftPool[m_LeftIndex].IsHoopActive)
             {
                 leftPool[m_LeftIndex].IsHoopActive = true;
@@ -95,9 +94,9 @@ public class HoopsManager : MonoBehaviour
     /// </summary>
     public Hoop GetNextRight()
     {
-        for (int j = 1; j < rightPool.Count; j++)
+        for (int j = 0; j < rightPool.Count; j++)
         {
-            m_RightIndex = (m_RightIndex + j) % rightPool.Count;
+            m_RightIndex = (m_RightIndex + 1) % rightPool.Count;
             if (!rightPool[m_RightIndex].IsHoopActive)
             {
                 rightPool[m_RightIndex].IsHoopActive = true;

@@ -863,6 +863,7 @@ public class UIManager : MonoBehaviour {
     else
     {
       // A skin with no sprite is skipped and the next one in line is tried.
+      showingNotif = false;
       if (waitingForNotif.Count > 0)
       {
         SkinNotification(waitingForNotif[0]);

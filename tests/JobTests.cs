@@ -86,6 +86,8 @@ public class JobTests : GameTest
     [Fact]
     public void Pause_FreezesTheGameUntilResumedAndQuitGoesHome()
     {
+        Run(StartGame, "call UIManager.CALLBACK_BUTTON_PauseGame", "call UIManager.CALLBACK_BUTTON_QuitGame", "wait 1");
+        Assert.Null(GameManager.instance.CurrentGameMode);
         Run(StartGame, "wait 1", "swish", "wait 1", "call UIManager.CALLBACK_BUTTON_PauseGame");
         float bar = UI.timerBar.anchorMax.x;
         Vector2 velocity = Engine.FindAll<Ball>()[0].references.rigid2d.velocity;
@@ -156,8 +158,10 @@ public class JobTests : GameTest
         Run(OpenChallenges, "wait 1", "call ChallengeSlot#3.CALLBACK_BUTTON_OnClickChallenge");
         Assert.Contains(">0</color>", UI.challengeObject.references.challengeDescriptionText.text);
         Run("call ChallengeUI.LaunchChallenge", "wait 1", "rim", "wait 1", "rim", "wait 1", "rim", "wait 12", "ground", "wait 1");
-        Assert.True(UI.challengeFailedObject.activeSelf);
+        Assert.True(UI.challengeSuccessObject.activeSelf);
         Assert.Equal(3, PlayerPrefs.GetInt("ChallengeEndless"));
+        Run("wait 1", "tap", "wait 1", "call ChallengeSlot#3.CALLBACK_BUTTON_OnClickChallenge", "call ChallengeUI.LaunchChallenge", "wait 1", "rim", "wait 12", "ground", "wait 1");
+        Assert.True(UI.challengeFailedObject.activeSelf);
         Assert.Contains(">3</color>", UI.challengeObject.references.challengeDescriptionText.text);
     }
 

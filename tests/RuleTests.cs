@@ -19,11 +19,16 @@ public class RuleTests : GameTest
     [Fact]
     public void HoopsManager_HandsOutEachIdleHoopOnceThenNullUntilReset()
     {
-        var handedOut = new HashSet<Hoop>();
+        var handedOut = new List<Hoop>();
         Hoop hoop;
         while ((hoop = HoopsManager.instance.GetNextRight()) != null)
-            Assert.True(handedOut.Add(hoop));
+        {
+            Assert.DoesNotContain(hoop, handedOut);
+            handedOut.Add(hoop);
+        }
         Assert.Equal(4, handedOut.Count);
+        handedOut[1].IsHoopActive = false;
+        Assert.Same(handedOut[1], HoopsManager.instance.GetNextRight());
         Assert.Contains(handedOut, h => h.IsHoopActive);
         HoopsManager.instance.ResetPool();
         Assert.Contains(HoopsManager.instance.GetNextRight(), handedOut);
@@ -66,7 +71,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void ChallengeEndless_EquallingTheBestIsNeitherANewBestNorASuccess()
+    public void ChallengeEndless_OnlyBeatingTheBestAtTheStartIsANewBestAndASuccess()
     {
         PlayerPrefs.SetInt("ChallengeEndless", 2);
         Launch();
@@ -77,6 +82,7 @@ public class RuleTests : GameTest
         Assert.False(endless.IsValid());
         Assert.Equal(2, PlayerPrefs.GetInt("ChallengeEndless"));
         endless.AddPoints(1);
+        Assert.True(endless.IsValid());
         Assert.Equal(3, endless.Objective);
         Assert.Equal(3, PlayerPrefs.GetInt("ChallengeEndless"));
     }
