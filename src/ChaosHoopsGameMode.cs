@@ -20,9 +20,6 @@ public class ChaosHoopsGameMode : NormalLikeWithoutMultGameMode
     // Random.Range with ints excludes the upper bound, so the tilt is a whole degree from -30 to
     // 29.
     float centerRotation = Random.Range(-30, 30);
-    Vector3 dir = Maths.FloatToVector2(centerRotation);
-    // centerPoint is computed but not used.
-    Vector3 centerPoint = h.transform.position + dir * 10f;
     h.transform.rotation = Quaternion.Euler(new Vector3(0, 0, centerRotation));
     h.ResetHoop();
     h.SetHoopCollider(HoopsManager.instance.HoopNetCollider);

@@ -130,7 +130,7 @@ public class UIManager : MonoBehaviour {
 
   private List<string> waitingForNotif = new List<string>(); 
   private List<string> skinToUnlock = new List<string>(); 
-  private List<Transform> perfectStrings = new List<Transform>(); 
+  private List<Transform> floatingTexts = new List<Transform>(); 
   private string currentSkinId;
   
   private bool isHomeCompressed = false;
@@ -253,18 +253,16 @@ public class UIManager : MonoBehaviour {
     t.transform.DOMoveY(position.y+1.5f,0.5f).SetEase(Ease.OutBack).OnComplete(
       delegate()
       {
-        perfectStrings.Remove(t.transform);
+        floatingTexts.Remove(t.transform);
         Destroy(t.gameObject);
       }
     );
-    perfectStrings.Add(t.transform);
+    floatingTexts.Add(t.transform);
   }
 
   public void ShowPerfect(Vector3 position,int multiplier,bool burning)
   {
     Text t = Instantiate(references.perfectPrefab,position,Quaternion.identity,references.perfectPrefab.transform.parent);
-    // This local array hides the field of the same name, which is why the field is reached through
-    // this below.
     string[] perfectStrings = InventoryManager.instance.CurrentBallParameters.PerfectStrings;
     string perfectString = string.Empty;
     // Multipliers 1 and 2 use the first two strings; anything from 3 up uses the third while
@@ -305,11 +303,11 @@ public class UIManager : MonoBehaviour {
     t.gameObject.SetActive(true);
     // Each floating text is tracked so a restart can destroy any still in flight; the completion
     // handler removes it again so the list only holds live ones.
-    this.perfectStrings.Add(t.transform);
+    floatingTexts.Add(t.transform);
     t.transform.DOMoveY(position.y+2.5f,0.5f).SetEase(Ease.OutBack).OnComplete(
       delegate()
       {
-        this.perfectStrings.Remove(t.transform);
+        floatingTexts.Remove(t.transform);
         Destroy(t.gameObject);
       }
     );
@@ -514,11 +512,11 @@ public class UIManager : MonoBehaviour {
 
     // Floating score texts still in flight were killed above before their completion ran, so they
     // are destroyed here by hand.
-    for (int i = 0;i<perfectStrings.Count;i++)
+    for (int i = 0;i<floatingTexts.Count;i++)
     {
-      Destroy(perfectStrings[i].gameObject);
+      Destroy(floatingTexts[i].gameObject);
     }
-    perfectStrings.Clear();
+    floatingTexts.Clear();
     Button gameOverButton = references.gameOverObject.GetComponent<Button>();
     gameOverButton.enabled = false;
     // Skins unlocked during the round are shown only now, back on the home screen.
