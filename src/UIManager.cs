@@ -178,7 +178,7 @@ public class UIManager : MonoBehaviour {
       references.RewardTimer -= Time.deltaTime;
       // The prompt counts down from RewardTime to zero; the fill shows the time left, e.g. 2.5 of
       // 5 seconds left gives a fill of 0.5. A RewardTime of zero divides by zero.
-      references.RewardedTimer.fillAmount = references.RewardTimer/(float)references.RewardTime;
+      references.RewardedTimer.fillAmount = references.RewardTimer/references.RewardTime;
       if (references.RewardTimer <= 0f)
       {
         // Running out of time is treated exactly like pressing "no", which also clears
@@ -620,7 +620,7 @@ public class UIManager : MonoBehaviour {
     references.challengeObject.InitChallengeUI();
     // Fraction of challenges done, e.g. 3 of 12 gives 0.25. A challenge count of zero divides by
     // zero.
-    float amountDone = (float)ChallengeManager.instance.GetCompleteChallengeCount()/(float)ChallengeManager.instance.GetChallengeCount();
+    float amountDone = (float)ChallengeManager.instance.GetCompleteChallengeCount()/ChallengeManager.instance.GetChallengeCount();
     foreach(HomeScreen item in references.homeScreens)
     {
       item.challengeHomeButton.SetFillAmount(amountDone);
@@ -693,7 +693,7 @@ public class UIManager : MonoBehaviour {
       references.challengeSuccessText.anchoredPosition = new Vector2(0,360);
       references.challengeSuccessText.DOAnchorPosY(130f,0.2f);
       gameOverButton = references.challengeSuccessObject.GetComponent<Button>();
-      float amountDone = (float)ChallengeManager.instance.GetCompleteChallengeCount()/(float)ChallengeManager.instance.GetChallengeCount();
+      float amountDone = (float)ChallengeManager.instance.GetCompleteChallengeCount()/ChallengeManager.instance.GetChallengeCount();
       foreach(HomeScreen item in references.homeScreens)
       {
         item.challengeHomeButton.SetFillAmount(amountDone);
@@ -729,7 +729,7 @@ public class UIManager : MonoBehaviour {
   {
     references.skinObject.InitSkinUI();
     // Fraction of skins owned, e.g. 4 of 20 gives 0.2. An empty ball list divides by zero.
-    float amountDone = (float)InventoryManager.instance.UnlockedSkinCount/(float)InventoryManager.instance.references.ballParameters.Length;
+    float amountDone = (float)InventoryManager.instance.UnlockedSkinCount/InventoryManager.instance.references.ballParameters.Length;
     foreach(HomeScreen item in references.homeScreens)
     {
       item.skinHomeButton.SetFillAmount(amountDone);
@@ -809,7 +809,7 @@ public class UIManager : MonoBehaviour {
         SkinNotification(id);
       }
     }
-    float amountDone = (float)InventoryManager.instance.UnlockedSkinCount/(float)InventoryManager.instance.references.ballParameters.Length;
+    float amountDone = (float)InventoryManager.instance.UnlockedSkinCount/InventoryManager.instance.references.ballParameters.Length;
     foreach(HomeScreen item in references.homeScreens)
     {
       item.skinHomeButton.SetFillAmount(amountDone);
