@@ -75,19 +75,19 @@ public class Challenge : MonoBehaviour {
 	/// "&lt;color=#FF292BFF&gt;10&lt;/color&gt;".
 	/// </summary>
 	public virtual string GetDescription() {
-		var asset = LeanLocalization.GetTranslationText(Description);
-		if (asset != null) {
+		var text = LeanLocalization.GetTranslationText(Description);
+		if (text != null) {
 			var color = "FFFFFFFF";
 			switch (difficulty) {
 				case Difficulty.Easy: color = "2AFFFFFF"; break;
 				case Difficulty.Medium: color = "FFB402FF"; break;
 				case Difficulty.Hard: color = "FF292BFF"; break;
 			}
-			asset = asset.Replace("{X}", string.Format("<color=#{0}>{1}</color>", color, this.Objective));
+			text = text.Replace("{X}", string.Format("<color=#{0}>{1}</color>", color, this.Objective));
 			// A Time of -1 or below leaves any {T} placeholder in the text as it is.
 			if (Time > -1f)
-				asset = asset.Replace("{T}", this.Time.ToString());
+				text = text.Replace("{T}", this.Time.ToString());
 		}
-		return asset;
+		return text;
 	}
 }
